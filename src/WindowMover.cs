@@ -20,7 +20,7 @@ public static class WindowMover {
 
 	public static IEnumerator MoveToNonLocalPosition(Transform transform, Vector3 position, float timeToMove)
 	{
-		Vector3 currentPos = transform.localPosition;
+		Vector3 currentPos = transform.position;
 		float t = 0f;
 		while(t < 1)
 		{
