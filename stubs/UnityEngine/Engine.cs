@@ -124,11 +124,8 @@ namespace UnityEngine
 
         static void Destroy(GameObject g)
         {
-            foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().Where(b => b.enabledNow))
-            {
-                b.enabledNow = false;
-                Call(b, "OnDisable");
-            }
+            g.scene = null;
+            Wake(g);
             g.destroyed = true;
             live.Remove(g);
             invokes.RemoveAll(i => i.target.gameObject == g);
