@@ -97,9 +97,12 @@ public class RadioController : MonoBehaviour {
 
     // Update is called once per frame
     void Update () {
-		if (Input.GetKeyDown("r") && radioactive)
+		// Not at the gas stop, which has no radio display. A fade of the gas track that switchRadio
+		// cancels starts again.
+		if (Input.GetKeyDown("r") && radioactive && SceneManager.GetActiveScene().name != "GasStation")
 		{
 			switchRadio();
+			StartCoroutine(AudioController.FadeOut(GameObject.Find("GasStationAudio").GetComponent<AudioSource>(), 1f));
 		}
 	}
 
