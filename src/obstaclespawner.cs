@@ -55,6 +55,7 @@ public class ObstacleSpawner : MonoBehaviour
             starty = false;
         }
 
+        losty = player.GetComponent<PlayerController>().lost;
         if (!losty)
         {
             float mid = prevXvalue;
@@ -102,6 +103,7 @@ public class ObstacleSpawner : MonoBehaviour
 
     void spawnPowerUps()
     {
+        losty = player.GetComponent<PlayerController>().lost;
         if (!losty)
         {
             // Power-ups appear 10 to 40 units left of the player and 0.5 to 1.3 high, every 15 s

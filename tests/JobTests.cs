@@ -147,7 +147,10 @@ public class JobTests : IDisposable
         Assert.True(Engine.Objects().Where(g => g.CompareTag("ground")).Min(g => g.transform.position.x) < Camera - 12);
         Assert.True(Engine.Objects().Where(g => g.name == "Mid").Min(g => g.transform.position.x) < Camera - 580);
         Assert.True(Engine.Objects().Where(g => g.name == "Back").Min(g => g.transform.position.x) < Camera - 898);
+        for (int i = 0; i < 6; i++)
+            Ahead(1.5f, powerup: true);
         Do("wait 4.7");
+        Assert.False(Pc.lost);
         Assert.Empty(GameObject.FindGameObjectsWithTag("powerup"));
         Do("wait 0.4");
         Assert.Single(GameObject.FindGameObjectsWithTag("powerup"));
@@ -201,6 +204,9 @@ public class JobTests : IDisposable
         Do("wait 0.2");
         Assert.True(Camera < x);
         Assert.Null(Find("PlusOne"));
+        int obstacles = GameObject.FindGameObjectsWithTag("obstacle").Length;
+        Do("wait 3");
+        Assert.Equal(obstacles, GameObject.FindGameObjectsWithTag("obstacle").Length);
 
         Assert.Contains("scene Main", Do("press return", "wait 0.2"));
         Assert.Null(Find("LoseScreen"));
