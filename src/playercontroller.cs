@@ -75,6 +75,9 @@ public class PlayerController : MonoBehaviour
         if (SceneManager.GetActiveScene().name == "Main")
         {
             Reset();
+            // The weakening starts again with the full impulse.
+            CancelInvoke("lessenJump");
+            Invoke("lessenJump", 5);
         }
         else if (SceneManager.GetActiveScene().name == "GasStation")
         {

@@ -176,7 +176,7 @@ public class JobTests : IDisposable
         Do("wait 0.8");
         Assert.Equal("kid neutral", Shows("Kid"));
         Assert.Equal(2, Do("hold space", "wait 1.2", "release space").Split("sound Jump").Length - 1);
-        Do("wait 1.5");
+        Do("wait 1.7");
         Do("press space");
         Assert.Equal(first - 0.08f, Find("PlayerBody").GetComponent<Rigidbody2D>().velocity.y, 3);
     }

@@ -158,6 +158,8 @@ namespace UnityEngine
 
         public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.target == this);
 
+        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.target == this && i.method == methodName);
+
         public void StartCoroutine(IEnumerator routine) => Engine.Run(this, routine);
 
         public void StopAllCoroutines() => Engine.routines.RemoveAll(r => r.owner == this);
