@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
-using Debug = System.Diagnostics.Debug;
 
 public class PlayerController : MonoBehaviour
 {
