@@ -9,8 +9,8 @@ public class CamZAdjuster : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        defaultRatio = (float) 16 / (float) 9;
-        currRatio = (float) Screen.width / (float) Screen.height;
+        defaultRatio = 16f / 9f;
+        currRatio = (float) Screen.width / Screen.height;
         diff = defaultRatio - currRatio;
         // Only screens narrower than 16:9 pull the camera back. For example, 4:3 gives diff 1.778
         // - 1.333 = 0.444, so z moves by -0.67.

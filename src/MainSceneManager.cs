@@ -44,7 +44,7 @@ public class MainSceneManager : MonoBehaviour
         }
         cam = GameObject.FindGameObjectWithTag("MainCamera");
         pc = cam.GetComponentsInChildren<PlayerController>()[0];
-        purple = new Color((float) 1, (float) 0, (float) 0.2245);
+        purple = new Color(1, 0, 0.2245f);
         white = new Color(1, 1, 1);
     }
 
@@ -114,7 +114,7 @@ public class MainSceneManager : MonoBehaviour
 
     private void DisplayCount()
     {
-        losescreen.SetActive((true));
+        losescreen.SetActive(true);
         finalcount.text = "Obstacles cleared: " + pc.count.ToString();
         // charnames must stay in the same order as the selection indices 0 to 5 used for
         // charbests.

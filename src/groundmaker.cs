@@ -17,7 +17,7 @@ public class GroundMaker : MonoBehaviour
     void Start()
     {
         // Ground tile width: 170.87 / 7 ≈ 24.41 units.
-        gdistance = (float) 170.87/7;
+        gdistance = 170.87f/7;
         mdistance = 580;
         bdistance = 898;
         lastg = grounds[1].transform.position.x;

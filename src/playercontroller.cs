@@ -164,7 +164,7 @@ public class PlayerController : MonoBehaviour
             if (SceneManager.GetActiveScene().name == "Main")
             {
                 // Jumps only when vertical speed is near zero, so there is no jump in mid-air.
-                if (Mathf.Abs(rb.velocity.y) < Mathf.Abs(0.1f))
+                if (Mathf.Abs(rb.velocity.y) < 0.1f)
                 {
                     rb.AddForce(new Vector2(0, forcespeed), ForceMode2D.Impulse);
                     jump.Play();
