@@ -57,7 +57,6 @@ public class ObstacleSpawner : MonoBehaviour
         losty = player.GetComponent<PlayerController>().lost;
         if (!losty)
         {
-            float mid = prevXvalue;
             float lowerrange = prevXvalue-xrange;
             bool ok = false;
 
@@ -66,7 +65,7 @@ public class ObstacleSpawner : MonoBehaviour
             // always finish.
             while (!ok)
             {
-                xvalue = Random.Range(mid, lowerrange);
+                xvalue = Random.Range(prevXvalue, lowerrange);
                 if (Mathf.Abs(prevXvalue - xvalue) >= spacing)
                 {
                     ok = true;
@@ -107,10 +106,10 @@ public class ObstacleSpawner : MonoBehaviour
         {
             // Power-ups appear 10 to 40 units left of the player and 0.5 to 1.3 high, every 15 s
             // starting at 10 s.
-            float xthing = player.transform.position.x - 10; //upper bound
-            float xthing2 = player.transform.position.x - 40;
+            float upperbound = player.transform.position.x - 10;
+            float lowerbound = player.transform.position.x - 40;
 
-            float xvalue = Random.Range(xthing, xthing2);
+            float xvalue = Random.Range(upperbound, lowerbound);
 
             float yvalue = Random.Range(0.5f, 1.3f);
 
