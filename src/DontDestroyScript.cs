@@ -41,7 +41,7 @@ public class DontDestroyScript : MonoBehaviour
     /// prevscene holds the scene active before this load. CharSceneManager reads it to decide
     /// whether the window animates.
     /// </summary>
-    void OnLevelFinishedLoading(Scene Main, LoadSceneMode Single)
+    void OnLevelFinishedLoading(Scene loadedScene, LoadSceneMode mode)
     {
         prevscene = currscene;
         currscene = SceneManager.GetActiveScene().name;

@@ -56,7 +56,7 @@ public class RadioController : MonoBehaviour {
 	/// Leaving the stop while its music is still audible steps i back one, so switchRadio resumes
 	/// the station from before the stop.
 	/// </summary>
-	void OnLevelFinishedLoading(Scene Main, LoadSceneMode Single) {
+	void OnLevelFinishedLoading(Scene loadedScene, LoadSceneMode mode) {
 		findRadio();
 
 		Scene scene = SceneManager.GetActiveScene();

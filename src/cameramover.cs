@@ -32,7 +32,7 @@ public class CameraMover : MonoBehaviour
     /// Every load of Main restarts the pace at 0.09 units per frame, with the first increase after
     /// increaseRate seconds.
     /// </summary>
-    void OnLevelFinishedLoading(Scene Main, LoadSceneMode Additive)
+    void OnLevelFinishedLoading(Scene loadedScene, LoadSceneMode mode)
     {
         if (SceneManager.GetActiveScene().name == "Main")
         {

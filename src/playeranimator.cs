@@ -26,7 +26,7 @@ public class PlayerAnimator : MonoBehaviour
     /// <summary>
     /// Hides the character on returning to character select.
     /// </summary>
-    void OnLevelFinishedLoading(Scene Main, LoadSceneMode Single)
+    void OnLevelFinishedLoading(Scene loadedScene, LoadSceneMode mode)
     {
         if (SceneManager.GetActiveScene().name == "CharSelect")
         {

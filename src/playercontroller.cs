@@ -66,7 +66,7 @@ public class PlayerController : MonoBehaviour
         Invoke("lessenJump", 5);
     }
 
-    void OnLevelFinishedLoading(Scene Main, LoadSceneMode Single)
+    void OnLevelFinishedLoading(Scene loadedScene, LoadSceneMode mode)
     {
         // Every scene load restores the full jump impulse of 13.2.
         forcespeed = startspeed;
